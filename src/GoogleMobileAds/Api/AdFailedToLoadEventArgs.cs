@@ -1,0 +1,12 @@
+namespace GoogleMobileAds.Api
+{
+    using System;
+
+    /// <summary>
+    /// Message holds the load error text and stays null unless set.
+    /// </summary>
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+}
