@@ -116,7 +116,7 @@ public class Area : MonoBehaviour
 
     public bool IsFree()
     {
-        return !IsEmpty() && cheeze.status == Cheeze.STATUS_TYPE.CARE && cheeze.haveQuest == false;
+        return !IsEmpty() && cheeze.status == Cheeze.STATUS_TYPE.FIELD && cheeze.haveQuest == false;
     }
 
     public void SetCheeze()

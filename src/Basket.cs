@@ -38,7 +38,7 @@ public class Basket : MonoBehaviour {
 		// Fades out in pet view and back in on the main view, at twice the zoom speed.
 		if(canvasGroup.alpha > 0f && UIController.instance.uiMode == UIController.UI_MODE.PET) {
 			canvasGroup.alpha -= Time.deltaTime * Const.zoomSpeed * 2f;
-		} else if(canvasGroup.alpha < 1f && UIController.instance.uiMode == UIController.UI_MODE.MAIN) {
+		} else if(canvasGroup.alpha < 1f && UIController.instance.uiMode == UIController.UI_MODE.FIELD) {
 			canvasGroup.alpha += Time.deltaTime * Const.zoomSpeed * 2f;
 		}
 		if(basketParticle.isPlaying) {

@@ -68,7 +68,7 @@ public class MenuAdventurePick : MonoBehaviour
             // Only an occupied area whose cheeze is idle and has no quest is offered; any other
             // area is pushed back each frame, so a cheeze that leaves idle while the menu is open
             // drops out of view.
-            if (!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS.IDLE && !areaList[i].cheeze.haveQuest)
+            if (!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[i].cheeze.haveQuest)
             {
                 // SetAnimation runs only when the group first turns on, not every frame.
                 if(!areaList[i].advGroup.gameObject.activeSelf)

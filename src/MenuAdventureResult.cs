@@ -667,7 +667,7 @@ public class MenuAdventureResult : MonoBehaviour
         DataManager.instance.achievement.Get(Enums.Achievement.ADV_SEED).Doing(seed);
 
         // The adventure is set to empty, which ends this payout.
-        adventure.SetState(AdventureData.STATE.EMPTY);
+        adventure.SetState(AdventureData.STATE.NONE);
     }
 
     void GetExtraBonus()

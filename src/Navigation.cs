@@ -48,7 +48,7 @@ public class Navigation : MonoBehaviour
     public void Tick()
     {
         // Buttons are only updated on the main screen; elsewhere they keep their last state.
-        if (UIController.instance.uiMode != UIController.UI_MODE.MAIN)
+        if (UIController.instance.uiMode != UIController.UI_MODE.FIELD)
         {
             return;
         }

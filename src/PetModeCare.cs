@@ -73,7 +73,7 @@ public class PetModeCare : MonoBehaviour
 
     void ValidateText()
     {
-        if (UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.IDLE)
+        if (UIController.instance.focusArea.cheeze.status == Cheeze.STATUS_TYPE.FIELD)
         {
             descText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("pet_care_condition"), UIController.instance.focusArea.cheeze.GetName());
         }

@@ -16,7 +16,7 @@ public class PetModeStack : MonoBehaviour
             var area = UIController.instance.focusArea;
             heartSlider.value = area.StackValue();
 
-            if (area.cheeze.status == Cheeze.STATUS_TYPE.IDLE)
+            if (area.cheeze.status == Cheeze.STATUS_TYPE.FIELD)
             {
                 // With 3725 seconds, the result is 1 hour and 2 minutes, and the seconds are
                 // dropped.

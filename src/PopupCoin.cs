@@ -23,7 +23,7 @@ public class PopupCoin : MonoBehaviour
 
     private int coinAmount;
 
-    public void MoreCoin(int _coinAmount, CallbackFunc _func)
+    public void MoreCoin(int _coinAmount, CallbackFunc _func = null)
     {
         type = TYPE.MORE_COIN;
 

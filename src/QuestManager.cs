@@ -41,7 +41,7 @@ public class QuestManager : MonoBehaviour {
             {
                 Cheeze chz = AreaManager.instance.GetArea(questDeliver.areaIdx).cheeze;
                 // An active delivery is cancelled as soon as its character leaves IDLE.
-                if (chz.status != Cheeze.STATUS_TYPE.IDLE)
+                if (chz.status != Cheeze.STATUS_TYPE.FIELD)
                 {               
                     chz.haveQuest = false;
                     chz.SetAnimation();
