@@ -57,8 +57,8 @@ public static class Scene
         ["MinigameController.pausePanel"] = "minigamePanel", ["MinigameController.clearPanel"] = "minigamePanel",
         ["MinigameController.playScoreSlider"] = "playPanel", ["MinigameController.playTimeText"] = "playPanel",
         ["MinigameController.playTipText"] = "playPanel", ["MinigameController.readyCountText"] = "readyPanel",
-        ["MinigameController.clearCanvas"] = "clearPanel", ["MinigameController.clearRewardText"] = "clearPanel",
-        ["MinigameController.clearDescText"] = "clearPanel", ["MinigameController.clearTwiceBtn"] = "clearPanel",
+        ["MinigameController.clearCanvas"] = "clearPanel", ["MinigameController.clearRewardText"] = "clearCanvas",
+        ["MinigameController.clearDescText"] = "clearCanvas", ["MinigameController.clearTwiceBtn"] = "clearCanvas",
         ["MenuCollection.detailTitle"] = "detailPanel", ["MenuCollection.detailView"] = "detailPanel",
         ["MenuCollection.detailDesc"] = "detailPanel",
         ["PopupGetCheeze.titleText"] = "bigPanel", ["PopupGetCheeze.beforePanel"] = "bigPanel", ["PopupGetCheeze.afterPanel"] = "bigPanel",
@@ -76,7 +76,7 @@ public static class Scene
         ["PopupAdBonus.gemText"] = "rewardPanel", ["PopupAdBonus.bonusDesc"] = "rewardPanel", ["PopupAdBonus.adbonusTitle"] = "rewardPanel",
         ["PopupAdBonus.adbonusDesc"] = "rewardPanel", ["PopupAdBonus.rewardCount"] = "rewardPanel",
         ["PopupAdBonus.oneBtnPanel"] = "rewardPanel", ["PopupAdBonus.twoBtnPanel"] = "rewardPanel",
-        ["Minigame_02.itemArray"] = "itemGroup", ["Minigame_02.arrowArray"] = "itemGroup", ["Minigame_02.effectArray"] = "itemGroup",
+        ["Minigame_01.itemImage"] = "itemGroup", ["Minigame_02.itemArray"] = "itemGroup", ["Minigame_02.arrowArray"] = "itemGroup", ["Minigame_02.effectArray"] = "itemGroup",
     };
 
     // Objects whose parent (1) or grandparent (2) the code switches on and off.
@@ -106,13 +106,14 @@ public static class Scene
         cam.tag = "MainCamera";
         // The UI canvas sits away from the field, seen by its own camera: a screen pixel is a canvas unit.
         var uiCam = Root("UI Camera", new Vector3(100f, 0f, -10f), rect: false);
-        single[typeof(Camera)] = uiCam.AddComponent<Camera>();
-        single[typeof(Camera)].GetComponent<Camera>().orthographicSize = 6.4f;
+        var uiCamera = uiCam.AddComponent<Camera>();
+        uiCamera.orthographicSize = 6.4f;
+        single[typeof(Camera)] = uiCamera;
 
         var gc = Single<GameController>(Root("GameController"));
         gc.pubAreaList = Obj("pubAreaList", Obj("pub", gc.transform, rect: false).transform, rect: false).transform;
         gc.pubAreaList.parent.localPosition = new Vector3(10f, 5.4f);
-        var managers = new[] { Single<AreaManager>(Root("AreaManager")), Single<CheezeManager>(Root("CheezeManager")),
+        var managers = new Component[] { Single<AreaManager>(Root("AreaManager")), Single<CheezeManager>(Root("CheezeManager")),
             Single<SeedManager>(Root("SeedManager")), Single<QuestManager>(Root("QuestManager")),
             Single<BonusManager>(Root("BonusManager")), Single<AdventureManager>(Root("AdventureManager")) };
 
@@ -145,13 +146,14 @@ public static class Scene
         popups.popupOption = Single<MenuOption>(Obj("popupOption", popups.transform, false)).gameObject;
         var gemShop = Obj("popupGemShop", popups.transform, false).AddComponent<MenuShop>();
         popups.popupGemShop = gemShop.gameObject;
+        gemShop.shopPanels = new List<MenuShopPanel>();
         Single<MinigameController>(Obj("MinigameController", canvas.transform));
         Single<TutorialManager>(Obj("TutorialManager", canvas.transform));
-        var roots = new[] { Single<AdController>(Root("AdController")), Single<ShareScript>(Root("ShareScript")),
+        var roots = new Component[] { Single<AdController>(Root("AdController")), Single<ShareScript>(Root("ShareScript")),
             Single<CloudManager>(Root("CloudManager")) };
 
-        foreach (var c in single.Values.Distinct().ToArray())
-            if (c is MonoBehaviour) Fill(c);
+        foreach (var c in single.Values.ToArray())
+            if (c is MonoBehaviour) { Fill(c); After(c); }
         Fill(gemShop, "titleText", "shopPanels");
 
         // Unity wires the scene before Awake: the roots are switched on last, camera first.
@@ -180,9 +182,8 @@ public static class Scene
     static GameObject Obj(string name, Transform parent, bool active = true, bool rect = true)
     {
         var go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
-        if (parent == null) go.SetActive(active);
+        go.SetActive(active);
         go.transform.SetParent(parent, false);
-        if (parent != null) go.SetActive(active);
         return go;
     }
 
@@ -194,6 +195,7 @@ public static class Scene
         if (type == typeof(SkeletonAnimation) || type == typeof(ParticleSystem)) go.AddComponent<MeshRenderer>();
         var c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
         if (c is SkeletonRenderer sr) sr.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(name + "_SkeletonData");
+        if (c is Image img) img.sprite = Resources.Load<Sprite>("ui/" + name);
         if (c is SkeletonGraphic sg) sg.skeletonDataAsset = Resources.Load<SkeletonDataAsset>(name + "_SkeletonData");
         if (c is MonoBehaviour && c.GetType().Assembly == typeof(GameController).Assembly) { Fill(c); After(c); }
         return c;
@@ -209,7 +211,7 @@ public static class Scene
         var fields = new List<FieldInfo>();
         for (var t = type; t != typeof(MonoBehaviour); t = t.BaseType)
             fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.IsNotSerialized));
+                .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(HideInInspector)) && !f.IsDefined(typeof(NonSerializedAttribute))));
         foreach (var f in fields)
         {
             string key = type.Name + "." + f.Name;
@@ -241,10 +243,9 @@ public static class Scene
 
     static object Make(Component owner, string key, string name, Type type, Dictionary<string, Transform> made)
     {
-        if (single.TryGetValue(type, out var s)) return type == typeof(GameObject) ? (object)s.gameObject : s;
+        if (single.TryGetValue(type, out var s)) return s;
         if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
             return Resources.Load(owner.GetType().Name + "/" + name, type);
-        string field = key.Substring(key.IndexOf('.') + 1);
         bool hide = hidden.Contains(key) || hidden.Contains(owner.GetType().Name + ".*");
         var parent = parents.TryGetValue(key, out var p) && made.TryGetValue(p, out var pt) ? pt : owner.transform;
         wraps.TryGetValue(key, out int depth);
@@ -266,13 +267,15 @@ public static class Scene
                 Add<ParticleSystem>("particle", am.slotKey.transform);
                 foreach (var a in am.lineLock) Add<ParticleSystem>("particle", a.transform);
                 break;
-            case Basket b:
-                b.basketParticle.gameObject.AddComponent<MeshRenderer>();
-                break;
             case Area area:
                 foreach (var n in new[] { "nametag", "house", "deco", "floor" }) Add<Image>(n, area.advItem);
                 break;
+            case FxSeed fx:
+                fx.text.transform.SetParent(fx.textGroup.transform, false);
+                break;
             case MenuAdventureIng ing:
+                // The party's skeletons start idling (the start animation set in the scene).
+                foreach (var sp in ing.chzSpine) { sp._animationName = "idle_01"; sp.loop = true; }
                 for (int i = 0; i < 5; i++)
                 {
                     var t = Add<Text>("tapDmg" + i, ing.tapDmgTransform);
@@ -308,7 +311,7 @@ public static class Scene
                 foreach (var e in m2.effectArray) e.gameObject.AddComponent<Animator>();
                 // The floor the items fall on reports its collisions to the game.
                 var floor = Add<BoxCollider2D>("floor", m2.itemGroup);
-                floor.size = new Vector2(2000, 40);
+                floor.size = new Vector2(100000, 40);
                 floor.transform.localPosition = new Vector3(0f, -540f);
                 floor.gameObject.AddComponent<CollisionRepoter>().receivedObject = m2.gameObject;
                 break;
@@ -320,8 +323,7 @@ public static class Scene
     {
         var go = Obj(name, null, false, rect);
         if (rect) ((RectTransform)go.transform).sizeDelta = size;
-        if (typeof(T) == typeof(Cheeze)) go.AddComponent<MeshRenderer>();
-        if (typeof(T) == typeof(Cheeze)) go.AddComponent<SkeletonAnimation>();
+        if (typeof(T) == typeof(Cheeze)) { go.AddComponent<MeshRenderer>(); go.AddComponent<SkeletonAnimation>(); }
         var c = go.AddComponent<T>();
         Fill(c, except);
         After(c);
@@ -360,10 +362,13 @@ public static class Scene
         for (int t = 1; t <= 3; t++)
             Engine.RegisterSheet($"chz_default/default_item_{t:D3}", new[] { "house", "chouse", "house_linelock", "nametag", "floor" }
                 .Select(k => $"default_{k}_{t:D3}").ToArray());
+        // Item icons: unique items in each creature's sheet, the others in the shared sheet of their number.
+        var items = Google2u.ItemData.Instance.rowNames;
+        var unique = items.Where(r => ItemManager.instance.IsUnique(r.Substring(0, r.Length - 4), int.Parse(r.Substring(r.Length - 3)))).ToArray();
         for (int t = 2; t <= 4; t++)
-            Engine.RegisterSheet($"chz_default/item_{t:D3}/share_item_{t:D3}", $"nametag_{t:D3}", $"house_{t:D3}", $"floor_{t:D3}");
+            Engine.RegisterSheet($"chz_default/item_{t:D3}/share_item_{t:D3}", items.Except(unique).Where(r => r.EndsWith($"{t:D3}")).ToArray());
         for (int i = 1; i <= Const.CheezeMax; i++)
-            Engine.RegisterSheet($"chz_{i:D3}/chz_{i:D3}_item", $"chz_{i:D3}_nametag_001", $"chz_{i:D3}_house_001", $"chz_{i:D3}_floor_001");
+            Engine.RegisterSheet($"chz_{i:D3}/chz_{i:D3}_item", unique.Select(r => $"chz_{i:D3}_{r}").ToArray());
         Engine.RegisterSheet("layout/obj_clicker", Enumerable.Range(0, Const.CheezeMax + 1).Select(i => $"seed_{i:D3}").ToArray());
         int artifacts = Enum.GetValues(typeof(Enums.Artifact)).Length;
         Engine.RegisterSheet("ui/uietc_0", new[] { "icon_artifact_default", "icon_seed_adven", "icon_gem_adven" }

@@ -65,11 +65,12 @@ public class QuestData
 	[Serializable]
 	public class Quest
 	{
-		public readonly Enums.Quest type;
-		public readonly int goal;
-		public readonly int rewardAmount;
+		public Enums.Quest type;
+		public int goal;
+		public int rewardAmount;
 		public int value;
 
+		[SerializeField]
 		private bool isActive;
 
 

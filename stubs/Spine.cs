@@ -219,6 +219,8 @@ namespace Spine.Unity
     {
         public AnimationState state;
         public float timeScale = 1f;
+        public string _animationName;   // the starting animation set in the scene; Initialize plays it
+        public bool loop;
 
         public AnimationState AnimationState => state;
         public string AnimationName => state?.GetCurrent(0)?.Animation.Name;
@@ -229,6 +231,8 @@ namespace Spine.Unity
                 return;
             base.Initialize(overwrite);
             state = new AnimationState();
+            if (!string.IsNullOrEmpty(_animationName))
+                state.SetAnimation(0, _animationName, loop);
         }
 
         void Update() => state.Update(Time.deltaTime * timeScale);
