@@ -12,17 +12,23 @@ public static class Program
 {
     public static int Main()
     {
-        Engine.SceneBuilder = Scene.Build;
-        UnityEngine.Random.InitState(1);
-        Scene.Build();
-        // The first frames: Start, loading the save, and the game's first 0.1 s check that fills the top bar.
-        Engine.Run(0.2f);
+        Start();
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
             if (!Execute(line)) break;
         // Leaving a mobile app pauses it first; the game saves there.
         if (!Engine.QuitRequested) Engine.Pause(true);
         return 0;
+    }
+
+    /// <summary>Builds the scene and runs the first frames: Start, loading the save, and the game's first
+    /// 0.1 s check that fills the top bar.</summary>
+    public static void Start()
+    {
+        Engine.SceneBuilder = Scene.Build;
+        UnityEngine.Random.InitState(1);
+        Scene.Build();
+        Engine.Run(0.2f);
     }
 
     /// <summary>Runs one command line; false once the game is to stop.</summary>
