@@ -112,9 +112,13 @@ public static class Program
         return line.Substring(i).Trim();
     }
 
+    // "PARENT/Name[i]" is the i-th child called Name (prefab clones share one name).
     static GameObject Find(string path)
     {
-        var go = Engine.Find(path);
+        var m = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)/([^/]+)\[(\d+)\]$");
+        var parent = m.Success ? Engine.Find(m.Groups[1].Value)?.transform : null;
+        var go = !m.Success ? Engine.Find(path) : parent == null ? null : Enumerable.Range(0, parent.childCount).Select(parent.GetChild)
+            .Where(t => t.name == m.Groups[2].Value).ElementAtOrDefault(int.Parse(m.Groups[3].Value))?.gameObject;
         if (go == null) Console.WriteLine("! no object at " + path);
         return go;
     }

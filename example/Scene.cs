@@ -263,6 +263,10 @@ public static class Scene
             case UIController ui:
                 ui.areaBox.sizeDelta = new Vector2(720, 640);
                 break;
+            case MenuCollection book:
+                // The book's detail panel is the popup PopupManager counts (nothing else uses popupBookDetail).
+                ((PopupManager)single[typeof(PopupManager)]).popupBookDetail = book.detailPanel;
+                break;
             case AreaManager am:
                 Add<ParticleSystem>("particle", am.slotKey.transform);
                 foreach (var a in am.lineLock) Add<ParticleSystem>("particle", a.transform);
@@ -345,6 +349,9 @@ public static class Scene
         Engine.RegisterPrefab("SeedPrefab", () =>
         {
             var go = Prefab<Seed>("SeedPrefab", true, new Vector2(100, 100));
+            // The prefab's flight: 0.6 s, rising above the basket (a zero delay would land it on its first frame).
+            go.GetComponent<Seed>().delay = 0.6f;
+            go.GetComponent<Seed>().height = 3f;
             Add<Image>("image", go.transform);
             Add<Text>("text", go.GetComponent<Seed>().textGroup.transform);
             return On(go);

@@ -70,6 +70,8 @@ public class AdController : MonoBehaviour
         if (isRewarded)
         {
             isRewarded = false;
+            // A watched video is what the PLAYER_REWARD quest counts (the gem box is its "reward quest").
+            DataManager.instance.quest.Get(Enums.Quest.PLAYER_REWARD).Doing();
             if (onRewarded != null) onRewarded();
         }
 

@@ -406,7 +406,7 @@ public class Area : MonoBehaviour
 		// Delay in seconds is the active bonus time plus careTick divided by the artifact's stack
 		// effect. For example, a careTick of 120 with effect 2 and no bonus gives 60 s.
 		sec += this.cheeze.careTick / DataManager.instance.artifact.Get (Enums.Artifact.CHZ_STACK).Effect;
-        if (cheeze.status == Cheeze.STATUS_TYPE.CARE)
+        if (cheeze.status == Cheeze.STATUS_TYPE.FIELD)
         {
             string title = I2.Loc.LocalizationManager.GetTermTranslation("noti_condition_title");
             string body = string.Format(I2.Loc.LocalizationManager.GetTermTranslation("noti_condition_description_single"), cheeze.GetName());

@@ -27,6 +27,15 @@ public static class Play
         Program.Start();
     }
 
+    /// <summary>A restart on a copy of an earlier save, as if it had just been left (no time away).</summary>
+    public static void RestartOn(string savedPrefs)
+    {
+        File.Copy(savedPrefs, Path.Combine(saveDir, "prefs.json"), true);
+        Engine.Reset();
+        SecurePlayerPrefs.SetLong("initTicks", DateTime.UtcNow.Ticks);
+        Restart();
+    }
+
     /// <summary>Runs host commands; returns what they printed.</summary>
     public static string Do(params string[] lines)
     {
