@@ -9,21 +9,16 @@ public class AcrossTests
     const string Pop = "Canvas/PopupManager/popupGetCheeze";
     const string Menu = "click Canvas/fieldUI/Menu ChangeMenu ";
 
-    static void CloseTutorials()
-    {
-        while (TutorialManager.instance.isShow) Play.Do("click Canvas/TutorialManager CloseTutorial");
-    }
-
     // A new game: seeds from the basket, the first plot bought, its creature named.
     static Area NewGameWithPlot(string name)
     {
         Play.NewGame();
         Play.Do(Enumerable.Repeat("click SeedManager CollectSeed", 30).Append("wait 2").ToArray());
         Play.Do("tap 120 595", $"click {Pop} ButtonCallback true", "wait 7");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do($"click {Pop} ButtonCallback false", $"type {Pop}/smallPanel/inputPanel/inputField {name}",
             $"click {Pop} ButtonCallback true", $"click {Pop} ButtonCallback true");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do("key Escape", "wait 1");
         return AreaManager.instance.GetArea(0);
     }
@@ -45,7 +40,7 @@ public class AcrossTests
         Play.Data.quest.deliver.type = type;
         Assert.Contains("popupQuest", Play.Do("wait 0.2", "tap 120 595", "screen"));
         Play.Do("click Canvas/PopupManager/popupQuest ButtonCallback true");
-        CloseTutorials();
+        Play.CloseTutorials();
         Assert.True(Play.Data.quest.Get(type).IsActive());
     }
 
@@ -55,14 +50,14 @@ public class AcrossTests
         var area = NewGameWithPlot("Momo");
         int chz = area.chzIndex;
         Play.Do(Menu + "0");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do("click Canvas/fieldUI/Menu/page/MenuUpgrade/basketPanel LevelUp",
             "click Canvas/fieldUI/Menu/page/MenuUpgrade/contentPanel/MenuUpgradePanel(Clone)[0] LevelUp");
         // Setup: gems as if bought, an item as an adventure box gives it.
         SeedManager.instance.RewardGem(12);
         ItemManager.instance.BuyItem(chz, "deco", 1);
         Play.Do(Menu + "3");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do("click Canvas/fieldUI/Menu/page/MenuShop/shopPanels0 BuyBonus", "click Canvas/PopupManager/popupGem ButtonCallback true",
             Menu + "-1", "pause");
         var bonusTimer = Play.Data.bonus.Get(Enums.Bonus.CHEEZE_PRODUCT).timer;
@@ -118,9 +113,9 @@ public class AcrossTests
     {
         NewGameWithPlot("Momo");
         Play.Do(Menu + "1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do("tap 120 595", "click Canvas/MenuAdventure/pickPanel ButtonCallback", "wait 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Assert.Equal(AdventureData.STATE.ING, AdventureManager.instance.GetAdventure().state);
         for (int i = 0; i < 4; i++) SeedManager.instance.ConsumeTicket();
         Play.Do("pause");
@@ -235,7 +230,7 @@ public class AcrossTests
         AcceptQuest(Enums.Quest.SHARE_CHEEZE);
         const string book = "Canvas/fieldUI/Menu/page/MenuCollection";
         Play.Do(Menu + "2");
-        CloseTutorials();
+        Play.CloseTutorials();
         // Another (locked) creature first: shared, but not the client.
         int other = area.chzIndex == 0 ? 1 : 0;
         Play.Do($"click {book}/chzContentPanel/MenuCollectionChz(Clone)[{other}] ViewDetail", "click ShareScript ShareCheeze", "wait 0.1", "click ShareScript Send");
@@ -264,12 +259,12 @@ public class AcrossTests
         Play.Do("pause");
         Play.Restart();
         Assert.Contains("tutorialText: tutorial_13", Play.Do("screen"));
-        CloseTutorials();
+        Play.CloseTutorials();
 
         var quest = Play.Data.quest.Get(Enums.Quest.SHARE_PUB);
         Assert.True(quest.IsPossible());
         Play.Do("click Canvas PubButton", "wait 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do("click ShareScript SharePub", "wait 0.1");
         Assert.Contains("share: PUB", Play.Do("click ShareScript Send"));
         Assert.False(quest.IsPossible());

@@ -27,7 +27,7 @@ public class AdventureTests
                     Play.Do("click GameController LineOpen", "click Canvas/PopupManager/popupLineOpen ButtonCallback true");
                 Play.Do(Tap(i), "click Canvas/PopupManager/popupGetCheeze ButtonCallback true",
                     "wait 7", "click Canvas/PopupManager/popupGetCheeze ButtonCallback true");
-                CloseTutorials();
+                Play.CloseTutorials();
                 Play.Do("key Escape", "wait 0.5");
             }
             Play.Do("pause");
@@ -35,13 +35,8 @@ public class AdventureTests
             File.Copy(prefs, fourSave, true);
         }
         Play.RestartOn(fourSave);
-        CloseTutorials();
+        Play.CloseTutorials();
         Assert.All(Enumerable.Range(0, 4), i => Assert.True(Plot(i).IsFree()));
-    }
-
-    static void CloseTutorials()
-    {
-        while (TutorialManager.instance.isShow) Play.Do("click Canvas/TutorialManager CloseTutorial");
     }
 
     static string Tap(int plot) => $"tap {120 + 240 * (plot % 3)} {595 + 320 * (plot / 3)}";
@@ -55,9 +50,9 @@ public class AdventureTests
     static void Send(params int[] plots)
     {
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do(plots.Select(Tap).Append($"click {Pick} ButtonCallback").ToArray());
-        CloseTutorials();
+        Play.CloseTutorials();
     }
 
     // The app left for some seconds: the stamp the pause saved is moved back by that much before resuming.
@@ -80,7 +75,7 @@ public class AdventureTests
     {
         FourPlots();
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Assert.True(Shown(Pick));
         Play.Do($"click {Pick} ButtonCallback");
         Assert.Equal(AdventureData.STATE.NONE, Adv.state);
@@ -166,7 +161,7 @@ public class AdventureTests
 
         SeedManager.instance.RewardGem(Const.AdventureSkipCost + 5);
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Play.Do($"click {Ing} UseSkipAdventure", GemYes);
         Assert.Equal(AdventureData.STATE.END, Adv.state);
         Assert.Equal(Const.AdventureTime, Adv.playTime);
@@ -193,7 +188,7 @@ public class AdventureTests
         Assert.True(UIController.instance.menuController.badgeAdventure.activeSelf);
 
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu 1");
-        CloseTutorials();
+        Play.CloseTutorials();
         Assert.Contains("resultPanel/titleText: Welcome back!", Play.Do("screen"));
         Play.Do($"click {Result} ShowReward", "wait 1.5");
         var seeds = Play.Data.currency.Seed;

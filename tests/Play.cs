@@ -56,6 +56,12 @@ public static class Play
         return output.ToString();
     }
 
+    /// <summary>Closes the tutorials on screen, as a player taps them away.</summary>
+    public static void CloseTutorials()
+    {
+        while (TutorialManager.instance.isShow) Do("click Canvas/TutorialManager CloseTutorial");
+    }
+
     public static T Get<T>(string path) where T : Component => Engine.Find(path).GetComponent<T>();
 
     public static DataManager Data => DataManager.instance;

@@ -24,7 +24,7 @@ public class PubTests
                     Play.Do("click GameController LineOpen", "click Canvas/PopupManager/popupLineOpen ButtonCallback true");
                 Play.Do($"tap {120 + 240 * (i % 3)} {595 + 320 * (i / 3)}", "click Canvas/PopupManager/popupGetCheeze ButtonCallback true",
                     "wait 7", "click Canvas/PopupManager/popupGetCheeze ButtonCallback true");
-                CloseTutorials();
+                Play.CloseTutorials();
                 Play.Do("key Escape", "wait 1");
             }
             Play.Do("pause");
@@ -32,18 +32,13 @@ public class PubTests
             File.Copy(prefs, nineSave, true);
         }
         Play.RestartOn(nineSave);
-        CloseTutorials();
-    }
-
-    static void CloseTutorials()
-    {
-        while (TutorialManager.instance.isShow) Play.Do("click Canvas/TutorialManager CloseTutorial");
+        Play.CloseTutorials();
     }
 
     static void EnterPub()
     {
         Play.Do("click Canvas PubButton");
-        CloseTutorials();
+        Play.CloseTutorials();
     }
 
     static CurrencyData Money => Play.Data.currency;
