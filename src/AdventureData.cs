@@ -67,8 +67,6 @@ public class AdventureData
 		for (int i = 0; i < buff.Length; i++)
 			buff[i] = new Buff();
 		rewardItem = new Enums.AdventureReward[9];
-		for (int i = 0; i < rewardItem.Length; i++)
-			rewardItem[i] = Enums.AdventureReward.NONE;
 	}
 
 

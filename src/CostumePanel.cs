@@ -36,7 +36,6 @@ public class CostumePanel : MonoBehaviour
             }
 
             items[n].gameObject.SetActive(true);
-            items[n].parentPanel = this;
             items[n].SetItem(part, (int)code);
             items[n].itemIcon.sprite = items[n].GetItemImage();
             n++;

@@ -666,7 +666,7 @@ public class MenuAdventureResult : MonoBehaviour
         SeedManager.instance.RewardSeed(seed);
         DataManager.instance.achievement.Get(Enums.Achievement.ADV_SEED).Doing(seed);
 
-        // The adventure is set to empty, which ends this payout.
+        // The adventure is set back to none, which ends this payout.
         adventure.SetState(AdventureData.STATE.NONE);
     }
 

@@ -40,7 +40,7 @@ public class QuestManager : MonoBehaviour {
             if (questDeliver.isActive == true)
             {
                 Cheeze chz = AreaManager.instance.GetArea(questDeliver.areaIdx).cheeze;
-                // An active delivery is cancelled as soon as its character leaves IDLE.
+                // An active delivery is cancelled as soon as its character leaves the field.
                 if (chz.status != Cheeze.STATUS_TYPE.FIELD)
                 {               
                     chz.haveQuest = false;

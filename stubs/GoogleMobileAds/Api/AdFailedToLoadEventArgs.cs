@@ -1,3 +1,4 @@
+// Stand-in for the Google Mobile Ads Unity SDK: the load-failure event's arguments (see MobileAds.cs).
 namespace GoogleMobileAds.Api
 {
     using System;
