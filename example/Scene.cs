@@ -17,7 +17,7 @@ public static class Scene
     static readonly Dictionary<string, int> lengths = new Dictionary<string, int>
     {
         ["AreaManager.lineLock"] = 2,
-        ["UIController.menus"] = 4, ["MenuController.menuBtn"] = 4,
+        ["MenuController.menuBtn"] = 4,
         ["PetModeCare.careButtons"] = 4, ["PetModeCare.carePointer"] = 4, ["PetModeStatus.items"] = 4,
         ["PopupAdBonus.boxButton"] = 3, ["PopupAdBonus.boxText"] = 3, ["PopupAdBonus.rewardCount"] = 5,
         ["MenuShop.iapTitle"] = 6, ["MenuShop.iapBonus"] = 6, ["MenuShop.iapText"] = 6, ["MenuShop.shopPanels"] = 3,
@@ -36,7 +36,7 @@ public static class Scene
     // Objects that start hidden ("Class.*": every field of the class).
     static readonly HashSet<string> hidden = new HashSet<string>
     {
-        "PopupManager.*", "AdController.popupExit", "MenuAdventure.*", "MenuController.page",
+        "PopupManager.*", "AdController.popupExit", "MenuAdventure.*",
         "MinigameController.minigamePanel", "TutorialManager.touchGuard", "TutorialManager.tutorialPanel",
         "Navigation.questButton", "Navigation.rewardButton", "Navigation.careButton", "Navigation.pubButton",
         "MenuCollection.detailPanel", "MenuCollection.artifactContentPanel", "MenuCollection.shareShot",
@@ -323,13 +323,13 @@ public static class Scene
     }
 
     // A prefab instance: built switched off, wired, then switched on (Awake sees the references).
-    static GameObject Prefab<T>(string name, bool rect, Vector2 size = default, params string[] except) where T : Component
+    static GameObject Prefab<T>(string name, bool rect, Vector2 size = default) where T : Component
     {
         var go = Obj(name, null, false, rect);
         if (rect) ((RectTransform)go.transform).sizeDelta = size;
         if (typeof(T) == typeof(Cheeze)) { go.AddComponent<MeshRenderer>(); go.AddComponent<SkeletonAnimation>(); }
         var c = go.AddComponent<T>();
-        Fill(c, except);
+        Fill(c);
         After(c);
         return go;
     }

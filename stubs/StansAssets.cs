@@ -28,7 +28,6 @@ namespace SA.Foundation.Templates
     {
         SA_Error Error { get; }
         bool IsSucceeded { get; }
-        bool IsFailed { get; }
     }
 
     public class SA_Result : SA_iResult
@@ -39,7 +38,6 @@ namespace SA.Foundation.Templates
 
         public SA_Error Error { get; }
         public bool IsSucceeded => Error == null;
-        public bool IsFailed => Error != null;
     }
 }
 
@@ -61,12 +59,8 @@ namespace SA.Android.Vending.Billing
     {
         public AN_Product(string productId, AN_ProductType type)
         {
-            ProductId = productId;
-            Type = type;
         }
 
-        public string ProductId { get; }
-        public AN_ProductType Type { get; }
         public string Title { get; set; }
         public string LocalizedPrice { get; set; } = "";
     }
@@ -137,11 +131,8 @@ namespace SA.CrossPlatform.GameServices
     // Signs in the one local player.
     public class UM_SignInClient : UM_iSignInClient
     {
-        public static bool SignedIn { get; private set; }
-
         public void SingIn(Action<SA_Result> callback)
         {
-            SignedIn = true;
             callback?.Invoke(new SA_Result());
         }
     }
@@ -218,16 +209,13 @@ namespace SA.CrossPlatform.InApp
 {
     public interface UM_iProduct
     {
-        string Id { get; }
-        string Title { get; }
         string Price { get; }
     }
 
-    public enum UM_TransactionState { Purchased, Restored, Deferred, Failed }
+    public enum UM_TransactionState { Purchased, Deferred, Failed }
 
     public interface UM_iTransaction
     {
-        string Id { get; }
         string ProductId { get; }
         UM_TransactionState State { get; }
     }
@@ -257,14 +245,11 @@ namespace SA.CrossPlatform.InApp
 
         class Product : UM_iProduct
         {
-            public string Id { get; set; }
-            public string Title { get; set; }
             public string Price { get; set; }
         }
 
         class Transaction : UM_iTransaction
         {
-            public string Id { get; set; }
             public string ProductId { get; set; }
             public UM_TransactionState State { get; set; }
         }
@@ -272,7 +257,6 @@ namespace SA.CrossPlatform.InApp
         class InAppClient : UM_iInAppClient
         {
             UM_iTransactionObserver observer;
-            int transactions;
 
             public List<UM_iProduct> Products { get; } = new List<UM_iProduct>();
 
@@ -280,7 +264,7 @@ namespace SA.CrossPlatform.InApp
             {
                 Products.Clear();
                 foreach (var p in SA.Android.AN_Settings.Instance.InAppProducts)
-                    Products.Add(new Product { Id = p.ProductId, Title = p.Title, Price = p.LocalizedPrice });
+                    Products.Add(new Product { Price = p.LocalizedPrice });
                 callback(new SA_Result());
             }
 
@@ -289,7 +273,7 @@ namespace SA.CrossPlatform.InApp
             public void AddPayment(string productId)
             {
                 var state = paid.Remove(productId) ? UM_TransactionState.Purchased : UM_TransactionState.Failed;
-                observer?.OnTransactionUpdated(new Transaction { Id = "transaction_" + ++transactions, ProductId = productId, State = state });
+                observer?.OnTransactionUpdated(new Transaction { ProductId = productId, State = state });
             }
 
             public void FinishTransaction(UM_iTransaction transaction)
@@ -303,10 +287,9 @@ namespace SA.CrossPlatform.Notifications
 {
     public class UM_Notification
     {
-        public string Title { get; private set; }
         public string Body { get; private set; }
 
-        public void SetTitle(string title) => Title = title;
+        public void SetTitle(string title) { }
 
         public void SetBody(string body) => Body = body;
     }
@@ -367,10 +350,7 @@ namespace SA.CrossPlatform.UI
 {
     public static class UM_ReviewController
     {
-        // Stand-in only: how many times a review was asked for.
-        public static int RequestCount { get; private set; }
-
-        public static void RequestReview() => RequestCount++;
+        public static void RequestReview() { }
     }
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's assets and state-only components (headless, nothing drawn): Sprite, Texture, Material,
-// TextAsset, Renderer/SpriteRenderer/MeshRenderer, Animator, ParticleSystem, CanvasGroup, AsyncOperation.
+// Renderer/SpriteRenderer/MeshRenderer, Animator, ParticleSystem, CanvasGroup, AsyncOperation.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,14 +11,7 @@ namespace UnityEngine
     public class Material : Object
     {
         internal Material() { }
-        public Material(Material source) { name = source.name; color = source.color; }
         public Color color { get; set; } = Color.white;
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -35,24 +28,15 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public class MeshRenderer : Renderer { }
 
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-        public bool IsName(string name) => state == name;
-    }
-
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        string state;
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool b) && b;
         public void SetBool(string name, bool value) => bools[name] = value;
     }
@@ -69,11 +53,7 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 }

@@ -16,9 +16,7 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
-    public abstract class AbstractEventData { }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
     }

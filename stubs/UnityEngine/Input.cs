@@ -70,7 +70,6 @@ namespace UnityEngine
     public class Time
     {
         public static float deltaTime => Engine.FrameTime;
-        public static float unscaledDeltaTime => Engine.FrameTime;
         public static float time => (float)Engine.time;
         public static int frameCount => Engine.frameCount;
     }
@@ -88,8 +87,6 @@ namespace UnityEngine
     public class Debug
     {
         public static void Log(object message) => Engine.Log.WriteLine(message);
-        public static void LogWarning(object message) => Engine.Log.WriteLine(message);
         public static void LogError(object message) => Engine.Log.WriteLine(message);
-        public static void LogException(Exception exception) => Engine.LogException(exception);
     }
 }

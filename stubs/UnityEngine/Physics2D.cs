@@ -7,11 +7,9 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        float? m_aspect;
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float aspect { get => m_aspect ?? (float)Screen.width / Screen.height; set => m_aspect = value; }
+        public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main
         {
@@ -46,9 +44,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> layers = new Dictionary<string, int>
             { ["Default"] = 0, ["TransparentFX"] = 1, ["Ignore Raycast"] = 2, ["Water"] = 4, ["UI"] = 5, ["Area"] = 8 };
         static int next = 9;
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
 
         // Names other than Unity's built-in ones and "Area" get layers 9.. in order of first use.
         public static int NameToLayer(string layerName)
@@ -56,7 +51,6 @@ namespace UnityEngine
             if (!layers.TryGetValue(layerName, out int l)) layers[layerName] = l = next++;
             return l;
         }
-        public static int GetMask(params string[] layerNames) => layerNames.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
     }
 
     public class Collider2D : Behaviour
@@ -88,22 +82,15 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        internal Collision2D(Collider2D other, Collider2D self) { collider = other; otherCollider = self; }
+        internal Collision2D(Collider2D other) { collider = other; }
         public Collider2D collider { get; }
-        public Collider2D otherCollider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public struct RaycastHit2D
     {
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance) { this.collider = collider; this.point = point; this.distance = distance; }
+        internal RaycastHit2D(Collider2D collider, float distance) { this.collider = collider; this.distance = distance; }
         public Collider2D collider { get; }
-        public Vector2 point { get; }
         public float distance { get; }
-        public Transform transform => collider?.transform;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public class Physics2D
@@ -121,7 +108,7 @@ namespace UnityEngine
                 float t = ray.direction.z != 0 ? (col.transform.position.z - ray.origin.z) / ray.direction.z : 0;
                 if (t < 0 || t > distance) continue;
                 Vector3 p = ray.GetPoint(t);
-                if (col.Box().Contains(p) && (best.collider is null || t < best.distance)) best = new RaycastHit2D(col, p, t);
+                if (col.Box().Contains(p) && (best.collider is null || t < best.distance)) best = new RaycastHit2D(col, t);
             }
             return best;
         }
@@ -156,7 +143,7 @@ namespace UnityEngine
 
         static void Hit(Collider2D self, Collider2D other)
         {
-            var collision = new Collision2D(other, self);
+            var collision = new Collision2D(other);
             foreach (var mb in self.gameObject.GetComponents<MonoBehaviour>()) Engine.Send(mb, "OnCollisionEnter2D", collision, true);
         }
     }

@@ -20,7 +20,7 @@ namespace UnityEngine
                 data = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (var p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-                        data[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : p.Value.Type == JTokenType.Float ? (float)p.Value : (object)(string)p.Value;
+                        data[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : (object)(string)p.Value;
                 return data;
             }
         }
@@ -28,14 +28,10 @@ namespace UnityEngine
         internal static void Reload() => data = null;
 
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void SetInt(string key, int value) { Data[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Data[key] = value; Save(); }
         public static void SetString(string key, string value) { Data[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
 
         public static void Save()
         {

@@ -1,8 +1,7 @@
 // Stand-in for Unity's Resources (headless, nothing drawn): prefab handles registered with Engine.RegisterPrefab,
-// sprite sheets from Engine.RegisterSheet, blank placeholder assets named after their path, TextAssets from disk.
+// sprite sheets from Engine.RegisterSheet, blank placeholder assets named after their path.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -19,13 +18,7 @@ namespace UnityEngine
             Type t = systemTypeInstance;
             if (Engine.prefabs.TryGetValue(path, out var handle)) return t.IsInstanceOfType(handle) ? handle : null;
             if (cache.TryGetValue((path, t), out var o)) return o;
-            if (t == typeof(TextAsset) || t == typeof(Object))
-            {
-                string full = Path.Combine(AppContext.BaseDirectory, "Resources", path), dir = Path.GetDirectoryName(full);
-                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault() : null;
-                if (file != null) o = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
-            }
-            else if (!t.IsAbstract && typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
+            if (!t.IsAbstract && typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
             {
                 o = (Object)Activator.CreateInstance(t, true);
                 o.name = path;

@@ -7,7 +7,6 @@ namespace UnityEngine.SceneManagement
     public class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.pendingLoad = true;
-        public static void LoadScene(string sceneName) => Engine.pendingLoad = true;
 
         [Obsolete("Use SceneManager.UnloadSceneAsync.")]
         public static bool UnloadScene(int sceneBuildIndex) { Unload(); return true; }

@@ -16,12 +16,9 @@ namespace UnityEngine
         public Transform parent { get => m_parent; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform Find(string n) => Engine.Resolve(children, n.Split('/'), 0);
 
         public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
-        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value; }
         public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
-        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
 
         public Vector3 position
         {
@@ -72,7 +69,6 @@ namespace UnityEngine
         }
 
         List<Transform> Siblings => m_parent?.children;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
         public void SetSiblingIndex(int index)
         {
             var s = Siblings;
@@ -81,7 +77,6 @@ namespace UnityEngine
             s.Insert(Mathf.Clamp(index, 0, s.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         // AddComponent<RectTransform>() on a plain Transform replaces it, as Unity.
         internal RectTransform ToRect()

@@ -28,7 +28,6 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
@@ -37,14 +36,11 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : MaskableGraphic
     {
-        float m_fill = 1f;
         public Sprite sprite { get; set; }
-        public float fillAmount { get => m_fill; set => m_fill = Mathf.Clamp01(value); }
         // Art is missing: placeholder sprites have no pixel size, so the size is kept.
         public void SetNativeSize() { }
     }
@@ -83,16 +79,12 @@ namespace UnityEngine.UI
         public class SliderEvent : UnityEvent<float> { }
         float m_value;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get; set; } = 0f;
-        public float maxValue { get; set; } = 1f;
-        public bool wholeNumbers { get; set; }
         public virtual float value
         {
             get => m_value;
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
+                float v = Mathf.Clamp01(value);
                 if (v == m_value) return;
                 m_value = v;
                 onValueChanged.Invoke(v);

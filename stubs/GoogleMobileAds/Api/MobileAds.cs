@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity SDK (headless): no network and nothing is shown. A load
 // succeeds at once (OnAdLoaded); RewardBasedVideoAd.Show plays nothing and raises OnAdRewarded.
-// Stand-in only: MobileAds.FailLoads makes every load fail (OnAdFailedToLoad).
+// Stand-in only: MobileAds.FailLoads makes video loads fail (OnAdFailedToLoad) and keeps banners from loading.
 namespace GoogleMobileAds.Api
 {
     using System;
@@ -75,7 +75,7 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     // No device: one pixel per density-independent pixel.
     public class BannerView
