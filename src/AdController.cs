@@ -54,11 +54,6 @@ public class AdController : MonoBehaviour
         video.OnAdRewarded += (sender, args) => isRewarded = true;
     }
 
-    private void OnDestroy()
-    {
-        if (banner != null) banner.Destroy();
-    }
-
     public void Tick()
     {
         if (isBannerLoaded)

@@ -75,6 +75,7 @@ public class CloudManager : MonoBehaviour
                 if (result.IsSucceeded)
                 {
                     objectBackup.interactable = true;
+                    isLoaded = true;
                     savedTime = DataManager.instance.time;
                     PopupManager.instance.popupOption.GetComponent<MenuOption>().BackupValidate();
                     Debug.Log("Game saved");

@@ -6,9 +6,8 @@ using SA.Foundation.Templates;
 public class GameService {
     public static void SignIn()
     {
-        // Signed in, the cloud save is fetched; sign-in failure leaves the game playable.
+        // The result is ignored; sign-in failure leaves the game playable.
         UM_GameService.SignInClient.SingIn((SA_Result result) => {
-            if (result.IsSucceeded) CloudManager.instance.RequestRecentData();
         });
     }
 

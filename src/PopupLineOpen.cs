@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
@@ -18,10 +17,12 @@ public class PopupLineOpen : MonoBehaviour
     private enum TYPE { OPEN, MORE }
     private TYPE type;
 
-    private Action func;
+    public delegate void CallbackFunc();
+
+    private CallbackFunc func;
     private int cost;
 
-    public void ShowOpen(Action _func)
+    public void ShowOpen(CallbackFunc _func)
     {
         type = TYPE.OPEN;
 
@@ -64,7 +65,7 @@ public class PopupLineOpen : MonoBehaviour
             }
             else
             {
-                PopupManager.instance.popupGem.MoreGem(cost, null);
+                PopupManager.instance.popupGem.MoreGem(cost);
             }
         }
     }

@@ -64,6 +64,12 @@ public class UIController : MonoBehaviour
         _uiMode = mode;
         // The field panels stay up under the pet view; the basket fades itself there.
         fieldUI.SetActive(mode != UI_MODE.PUB);
+        // Already in pet mode (next or previous creature): the open tab is enabled again, so it
+        // shows the new focus.
+        if (mode == UI_MODE.PET && petUI.activeSelf)
+        {
+            petUI.SetActive(false);
+        }
         petUI.SetActive(mode == UI_MODE.PET);
         pubUI.SetActive(mode == UI_MODE.PUB);
     }

@@ -1,5 +1,5 @@
 // Stand-in for Dark Tonic's Master Audio (headless): there is no sound device, so nothing plays;
-// it keeps the muted and paused flags.
+// it keeps the muted flags.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -12,8 +12,6 @@ namespace DarkTonic.MasterAudio
     {
         public static bool MixerMuted { get; set; }
         public static bool PlaylistsMuted { get; set; }
-        // Stand-in only: set by PauseEverything, cleared by UnpauseEverything.
-        public static bool EverythingPaused { get; private set; }
 
         public static PlaySoundResult PlaySound(string sType, float volumePercentage = 1f, float? pitch = null, float delaySoundTime = 0f, string variationName = null)
         {
@@ -34,8 +32,12 @@ namespace DarkTonic.MasterAudio
         {
         }
 
-        public static void PauseEverything() => EverythingPaused = true;
+        public static void PauseEverything()
+        {
+        }
 
-        public static void UnpauseEverything() => EverythingPaused = false;
+        public static void UnpauseEverything()
+        {
+        }
     }
 }

@@ -2,6 +2,7 @@
 // local sign-in, achievements and leaderboards kept in memory, saved games in one local file
 // (savedgames.json in Application.persistentDataPath), notifications kept as a pending list, and a
 // store that answers every payment unpaid unless a test called UM_InAppService.SetPaid first.
+// A new unlock, a sent score and a scheduled notification each print one line to Engine.Log.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -143,7 +144,7 @@ namespace SA.CrossPlatform.GameServices
 
         public void Unlock(string achievementId, Action<SA_Result> callback)
         {
-            Unlocked.Add(achievementId);
+            if (Unlocked.Add(achievementId)) Engine.Log.WriteLine("achievement unlocked: " + achievementId);
             callback?.Invoke(new SA_Result());
         }
 
@@ -160,6 +161,7 @@ namespace SA.CrossPlatform.GameServices
         {
             if (!BestScores.TryGetValue(leaderboardId, out long best) || score > best)
                 BestScores[leaderboardId] = score;
+            Engine.Log.WriteLine($"leaderboard {leaderboardId}: {score}");
             callback?.Invoke(new SA_Result());
         }
 
@@ -287,9 +289,10 @@ namespace SA.CrossPlatform.Notifications
 {
     public class UM_Notification
     {
+        public string Title { get; private set; }
         public string Body { get; private set; }
 
-        public void SetTitle(string title) { }
+        public void SetTitle(string title) => Title = title;
 
         public void SetBody(string body) => Body = body;
     }
@@ -339,6 +342,8 @@ namespace SA.CrossPlatform.Notifications
         {
             Pending.RemoveAll(r => r.Identifier == request.Identifier);
             Pending.Add(request);
+            var interval = (request.Trigger as UM_TimeIntervalNotificationTrigger)?.Interval;
+            Engine.Log.WriteLine($"notification {request.Identifier} in {interval} s: {request.Content.Title} / {request.Content.Body}");
             callback?.Invoke(new SA_Result());
         }
 

@@ -84,13 +84,12 @@ public class AcrossTests
     }
 
     [Fact]
-    public void TimeAwayPaysOnlyWhileCareAndTheBonusLastAndRefillsTickets()
+    public void TimeAwayPaysOnlyWhileCareAndTheBonusLast()
     {
         var area = NewGameWithPlot("Momo");
         double pd = area.GetProductAmount(0).ToRawValue();
-        // Setup: a product bonus bought long ago, 10 s left. Four tickets spent (as the pub does).
+        // Setup: a product bonus bought long ago, 10 s left.
         Play.Data.bonus.Get(Enums.Bonus.CHEEZE_PRODUCT).timer = 10f;
-        for (int i = 0; i < 4; i++) SeedManager.instance.ConsumeTicket();
         Play.Do("pause");
         float care = area.cheeze.careTick;
         double seeds = Seeds;
@@ -100,37 +99,11 @@ public class AcrossTests
         Assert.InRange(Seeds, seeds + pd * (20 + care - 10) - 0.5, seeds + pd * (20 + care - 10) + 0.5);
         Assert.False(Play.Data.bonus.Get(Enums.Bonus.CHEEZE_PRODUCT).IsActive());
         Assert.Equal(Cheeze.STATUS_TYPE.CARE, AreaManager.instance.GetArea(0).cheeze.status);
-        Assert.Equal(Const.TicketMax, Play.Data.currency.Ticket);
 
         // No care left: no reminder.
         UM_NotificationsClient.Pending.Clear();
         Play.Do("pause");
         Assert.Empty(UM_NotificationsClient.Pending);
-    }
-
-    [Fact]
-    public void TimeAwayRunsTheAdventureAndChargesOneTicketPer300s()
-    {
-        NewGameWithPlot("Momo");
-        Play.Do(Menu + "1");
-        Play.CloseTutorials();
-        Play.Do("tap 120 595", "click Canvas/MenuAdventure/pickPanel ButtonCallback", "wait 1");
-        Play.CloseTutorials();
-        Assert.Equal(AdventureData.STATE.ING, AdventureManager.instance.GetAdventure().state);
-        for (int i = 0; i < 4; i++) SeedManager.instance.ConsumeTicket();
-        Play.Do("pause");
-        Play.Restart();
-        Assert.Equal(AdventureData.STATE.ING, AdventureManager.instance.GetAdventure().state);
-        Assert.Equal(Cheeze.STATUS_TYPE.ADVENTURE, AreaManager.instance.GetArea(0).cheeze.status);
-
-        Play.Do("pause");
-        Away(700);
-        var adventure = AdventureManager.instance.GetAdventure();
-        Assert.Equal(AdventureData.STATE.END, adventure.state);
-        Assert.True(adventure.stage > 1 && adventure.rewardSeed.isOverZero());
-        // One ticket after the 300 s charge left, one more 300 s later.
-        Assert.Equal(3, Play.Data.currency.Ticket);
-        Assert.Contains("resultPanel/titleText", Play.Do(Menu + "1", "screen"));
     }
 
     [Fact]

@@ -189,10 +189,13 @@ public class FieldTests
     {
         Play.NewGame();
         var exit = Engine.Find("AdController/popupExit");
-        Play.Do("key Escape");
-        Assert.True(exit.activeSelf);
-        Play.Do("key Escape");
-        Assert.False(exit.activeSelf);
+        for (int round = 0; round < 3; round++)
+        {
+            Play.Do("key Escape");
+            Assert.True(exit.activeSelf);
+            Play.Do("key Escape");
+            Assert.False(exit.activeSelf);
+        }
 
         // An open menu or popup takes the key first.
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu 0", "click Canvas/TutorialManager CloseTutorial", "key Escape");

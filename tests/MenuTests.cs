@@ -149,18 +149,23 @@ public class MenuTests
     public void OptionsMuteSaveRemindersAndBackUpThenRestore()
     {
         Played.OneCreature();
-        Play.Do($"click {Option} SetActive true", $"click {Option}/bgmToggle set_isOn false", $"click {Option}/fxToggle set_isOn false",
-            $"click {Option} ValueChanged", $"click {Option}/firstCareToggle set_isOn true", $"click {Option}/lastCareToggle set_isOn false", "key Escape");
+        Assert.Contains(Option + "/cloudText: Unconnected", Play.Do($"click {Option} SetActive true", "screen"));
+        Play.Do($"click {Option}/bgmToggle set_isOn false", $"click {Option}/fxToggle set_isOn false", $"click {Option} ValueChanged", $"click {Option}/firstCareToggle set_isOn true", $"click {Option}/lastCareToggle set_isOn false", "key Escape");
         Assert.True(MasterAudio.PlaylistsMuted && MasterAudio.MixerMuted);
         Assert.Equal(1, AreaManager.instance.notiType);
         MasterAudio.PlaylistsMuted = MasterAudio.MixerMuted = false;
 
-        // The backup button sends this game to the cloud; a new install restores it from there.
-        Assert.Contains(Option + "/cloudText: 0 seconds ago", Play.Do("click CloudManager RequestRecentData", $"click {Option} SetActive true", "screen"));
+        // The backup button, not the start, sends this game to the cloud; a new install restores it from there.
+        Assert.False(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "savedgames.json")));
+        var screen = Play.Do($"click {Option} SetActive true", "click CloudManager RequestRecentData", "screen");
+        Assert.Contains("Game saved", screen);
+        Assert.Contains(Option + "/cloudText: 0 seconds ago", screen);
         Play.Do("key Escape", "pause");
         var chz = AreaManager.instance.GetArea(0).chzIndex;
         System.IO.File.Delete(System.IO.Path.Combine(Application.persistentDataPath, "prefs.json"));
         Play.Restart();
+        Assert.Equal(0, Play.Data.area.openArea);
+        Play.Do($"click {Option} SetActive true", "click CloudManager RequestRecentData", "wait 0.2");
         Assert.Equal(1, Play.Data.area.openArea);
         Assert.Equal(chz, Play.Data.area.GetCheezeIndex(0));
 

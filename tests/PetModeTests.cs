@@ -33,6 +33,15 @@ public class PetModeTests
         Play.Do("click GameController NextArea", "wait 1");
         Assert.Same(second, UIController.instance.focusArea);
 
+        // The open level-up tab follows the creature.
+        string lvUp = "Canvas/petUI/PetModeLvUp";
+        Assert.Contains($"{lvUp}/costText: {second.LevelUpCost().ToUnitString()}",
+            Play.Do("click Canvas/petUI/PetModeCare SetActive false", $"click {lvUp} SetActive true", "screen"));
+        var screen = Play.Do("click GameController PrevArea", "wait 1", "screen");
+        Assert.NotEqual(first.LevelUpCost().ToUnitString(), second.LevelUpCost().ToUnitString());
+        Assert.Contains($"{lvUp}/costText: {first.LevelUpCost().ToUnitString()}", screen);
+        Assert.Contains($"{lvUp}/currentPdText: Production now: {first.GetProductAmount(0).ToUnitString()}", screen);
+
         Play.Do("key Escape", "wait 1");
         Assert.Equal(UIController.UI_MODE.FIELD, UIController.instance.uiMode);
         Assert.False(UIController.instance.petUI.activeSelf);

@@ -31,8 +31,9 @@ namespace UnityEngine
             Input.NextFrame();
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && Ready(mb)) { mb.started = true; Send(mb, "Start"); }
-            foreach (var mb in behaviours.ToArray())
-                if (mb.started && Ready(mb)) Send(mb, "Update");
+            // A behaviour enabled during this pass gets its first Update next frame, as in Unity.
+            foreach (var mb in behaviours.Where(b => b.started && Ready(b)).ToArray())
+                if (Ready(mb)) Send(mb, "Update");
             foreach (var c in coroutines.ToArray())
                 if (!c.done && !c.stopped && Object.Alive(c.owner) && frameCount >= c.frame && time >= c.until) Step(c);
             Physics2D.Step(FrameTime);

@@ -71,7 +71,6 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.FrameTime;
         public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
     }
 
     public class Application

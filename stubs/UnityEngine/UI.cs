@@ -1,28 +1,8 @@
-// Stand-in for Unity's uGUI components (headless, nothing drawn): they hold their state; events are plain listener lists.
-using System;
-using System.Collections.Generic;
+// Stand-in for Unity's uGUI components (headless, nothing drawn): they hold their state.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class UnityEvent
-    {
-        readonly List<Action> calls = new List<Action>();
-        public void AddListener(Action call) => calls.Add(call);
-        public void RemoveListener(Action call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-    }
-
-    public class UnityEvent<T0>
-    {
-        readonly List<Action<T0>> calls = new List<Action<T0>>();
-        public void AddListener(Action<T0> call) => calls.Add(call);
-        public void RemoveListener(Action<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-        public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
@@ -62,43 +42,22 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable
     {
-        public class ToggleEvent : UnityEvent<bool> { }
-        bool m_isOn;
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public bool isOn { get => m_isOn; set { if (m_isOn == value) return; m_isOn = value; onValueChanged.Invoke(value); } }
+        public bool isOn { get; set; }
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
         float m_value;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public virtual float value
-        {
-            get => m_value;
-            set
-            {
-                float v = Mathf.Clamp01(value);
-                if (v == m_value) return;
-                m_value = v;
-                onValueChanged.Invoke(v);
-            }
-        }
+        public virtual float value { get => m_value; set => m_value = Mathf.Clamp01(value); }
     }
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string> { }
-        public class OnChangeEvent : UnityEvent<string> { }
         string m_text = "";
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public string text { get => m_text; set { if (m_text == value) return; m_text = value ?? ""; onValueChanged.Invoke(m_text); } }
+        public string text { get => m_text; set => m_text = value ?? ""; }
     }
 }

@@ -98,9 +98,5 @@ namespace GoogleMobileAds.Api
         {
             return size.Height;
         }
-
-        public void Destroy()
-        {
-        }
     }
 }
