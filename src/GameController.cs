@@ -679,8 +679,8 @@ public class GameController : MonoBehaviour {
     public void Navigate (Vector2 position)
     {
         isNavi = true;
-        // The clamp limits match Move on a 16:9 screen, where the bottom is 3.2.
-        float bottom = 3.2f;
+        // The clamp limits match Move, whose bottom is defaultZoom minus 3.2.
+        float bottom = defaultZoom - 3.2f;
         float top = scrollLimit;
         if (position.y < bottom) {
             position.y = bottom;

@@ -67,7 +67,7 @@ public class MenuAdventurePick : MonoBehaviour
         {
             // Only an occupied area whose cheeze is idle and has no quest is offered; any other
             // area is pushed back each frame, so a cheeze that leaves idle while the menu is open
-            // drops out of view.
+            // drops out of view and out of the picks.
             if (!areaList[i].IsEmpty() && areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[i].cheeze.haveQuest)
             {
                 // SetAnimation runs only when the group first turns on, not every frame.
@@ -84,6 +84,8 @@ public class MenuAdventurePick : MonoBehaviour
             }
             else
             {
+                if (areaList[i].advPick.activeSelf)
+                    PickArea(areaList[i]);
                 areaList[i].advGroup.gameObject.SetActive(false);
                 
                 if(!areaList[i].IsEmpty())

@@ -159,7 +159,7 @@ public class MenuController : MonoBehaviour {
 	public void SetBannerBoard(int height) {
 		if(height > 112) {
 			bannerBoard.sizeDelta = new Vector2(bannerBoard.sizeDelta.x, height);
-			rtTransform.anchoredPosition = new Vector2(0, height - 112);
+			rtTransform.anchoredPosition = new Vector2(0, (isFold ? -135 : 0) + height - 112);
 			petBoard.anchoredPosition = new Vector2(0, height - 112);
 		}
 	}

@@ -40,7 +40,7 @@ public class MenuShopPanel : MonoBehaviour {
 				timerText.text = string.Format(LocalizationManager.GetTermTranslation("lefttime_ms"), min, sec);
 			}
 			else {
-				timerText.text = string.Format(LocalizationManager.GetTermTranslation("lefttime_s"), bonus.timer);
+				timerText.text = string.Format(LocalizationManager.GetTermTranslation("lefttime_s"), (int)bonus.timer);
 			}
 		}
 		else {
@@ -62,7 +62,7 @@ public class MenuShopPanel : MonoBehaviour {
 			sum *= bonus.effect;
 			seedText.text = sum.ToUnitString();
 			// With no creature placed the sum is zero and buying is blocked.
-			button.interactable = sum > Unit.zero;
+			button.interactable = !bonus.IsActive() && sum > Unit.zero;
 		}
 	}
 

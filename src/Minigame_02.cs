@@ -167,14 +167,14 @@ public class Minigame_02 : MinigameCommon
     }
 
     /// <summary>
-    /// Kinematic bodies ignore gravity, so saving velocity first lets Resume restore motion
-    /// exactly.
+    /// Kinematic bodies ignore gravity but still move at their velocity, so it is saved and
+    /// zeroed for Resume to restore; items already paused keep what was saved.
     /// </summary>
     public override void Pause()
     {
         for (int i = 0; i < itemArray.Length; i++)
         {
-            if (itemArray[i].gameObject.activeSelf == false)
+            if (itemArray[i].gameObject.activeSelf == false || itemRigid[i].isKinematic)
             {
                 continue;
             }
@@ -183,6 +183,8 @@ public class Minigame_02 : MinigameCommon
             itemPauseVecAngle[i] = itemRigid[i].angularVelocity;
 
             itemRigid[i].isKinematic = true;
+            itemRigid[i].velocity = Vector2.zero;
+            itemRigid[i].angularVelocity = 0f;
         }
     }
 
@@ -214,6 +216,7 @@ public class Minigame_02 : MinigameCommon
                 if (feverGroup.alpha > 0f)
                 {
                     feverGroup.alpha -= Time.deltaTime * 2f;
+                    return;
                 }
                 else
                 {

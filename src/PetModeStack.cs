@@ -33,8 +33,7 @@ public class PetModeStack : MonoBehaviour
                 }
                 else
                 {
-                    // Under a minute, the raw careTick is passed in, not a truncated int.
-                    stackText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("lefttime_s"), area.cheeze.careTick);
+                    stackText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("lefttime_s"), (int)area.cheeze.careTick);
                 }
             }
             else

@@ -150,9 +150,9 @@ public class PopupQuest : MonoBehaviour
                 break;
 	    }
 
-        // Removes the queue head even in INFORM or ING, so opening those while results are queued
-        // drops one result.
-        if (popupList.Count > 0)
+        // Only a claimed result leaves the queue; after an offer or the ongoing quest, queued
+        // results still follow.
+        if (state == STATE.RESULT && popupList.Count > 0)
         {
             popupList.RemoveAt(0);
         }

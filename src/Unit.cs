@@ -76,7 +76,7 @@ public struct Unit {
     }
 
     public double ToRawValue() {
-        return this.value * Mathf.Pow (1000, this.unit);
+        return this.value * Math.Pow (1000, this.unit);
     }
 
     public string ToUnitString()
@@ -138,6 +138,10 @@ public struct Unit {
             value *= 1000;
             unit--;
         }
+
+        // Zero has no unit, so it orders and displays as plain 0.
+        if (value == 0)
+            unit = 0;
 
 		isStringReady = false;
 

@@ -88,20 +88,27 @@ public class AdventureTests
         Play.Do(Tap(1), Tap(3));
         Assert.Equal(new[] { true, false, true, true }, Enumerable.Range(0, 4).Select(i => Plot(i).advPick.activeSelf));
 
+        // A picked creature whose care runs out drops from the picks, freeing its place.
+        Plot(0).cheeze.careTick = 0.05f;
+        Play.Do("wait 0.2", Tap(1));
+        Assert.Equal(new[] { false, true, true, true }, Enumerable.Range(0, 4).Select(i => Plot(i).advPick.activeSelf));
+        sum = Plot(1).GetProductAmount(0) + Plot(2).GetProductAmount(0) + Plot(3).GetProductAmount(0);
+        Assert.Contains($"pdText: Party production {sum.ToUnitString()} / Field production", Play.Do("screen"));
+
         var output = Play.Do($"click {Pick} ButtonCallback", "screen");
         Assert.Equal(AdventureData.STATE.ING, Adv.state);
-        Assert.Equal(new List<int> { 0, 2, 3 }, Adv.areaList);
-        Assert.Equal(new[] { Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.FIELD, Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.ADVENTURE },
+        Assert.Equal(new List<int> { 1, 2, 3 }, Adv.areaList);
+        Assert.Equal(new[] { Cheeze.STATUS_TYPE.CARE, Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.ADVENTURE, Cheeze.STATUS_TYPE.ADVENTURE },
             Enumerable.Range(0, 4).Select(i => Plot(i).cheeze.status));
         Assert.False(Shown(Pick));
         Assert.Contains("ingPanel/stageText: Stage 1", output);
         Assert.Same(Adv, AdventureManager.instance.FindArea(Plot(2)));
-        Assert.Null(AdventureManager.instance.FindArea(Plot(1)));
+        Assert.Null(AdventureManager.instance.FindArea(Plot(0)));
 
         // Back on the field, a tap on a creature away opens its run again.
         Play.Do("click Canvas/fieldUI/Menu ChangeMenu -1");
         Assert.False(Shown(Ing));
-        Play.Do(Tap(0));
+        Play.Do(Tap(1));
         Assert.True(Shown(Ing));
     }
 

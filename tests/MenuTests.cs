@@ -78,12 +78,20 @@ public class MenuTests
         Assert.True(basket.lv10UpButton.gameObject.activeSelf && !basket.lv10UpButton.interactable);
         Play.Do($"click {Up}/basketPanel Level10Up");
         Assert.Equal(2, Play.Data.basket.Level);
+        Play.Do("wait 150"); // the creature's care runs out, and with it its production
         Play.Data.currency.Seed = Unit.Parse(Enumerable.Range(2, 10).Sum(l => new BasketData(l).Cost.ToRawValue())
             + Enumerable.Range(3, 10).Sum(l => LevelData.Instance.GetAreaData(area, l).LvUpCost.ToRawValue()));
         Play.Do("wait 0.1", $"click {Up}/basketPanel Level10Up", $"click {Up}{Panel} Level10Up");
         Assert.Equal(12, Play.Data.basket.Level);
         Assert.Equal(13, area.cheeze.level);
         Assert.InRange(Played.Seeds, 0, 10);
+
+        // Seeds of exactly ten levels' cost leave plain 0, short of one more level.
+        Play.Data.currency.Seed = Enumerable.Range(12, 10).Aggregate(Unit.zero, (sum, l) => sum + new BasketData(l).Cost);
+        var spent = Play.Do("wait 0.1", $"click {Up}/basketPanel Level10Up", "wait 0.1", "screen");
+        Assert.Equal(22, Play.Data.basket.Level);
+        Assert.Contains("Canvas/seedText: 0\n", spent);
+        Assert.False(basket.lvUpButton.interactable);
     }
 
     [Fact]

@@ -238,6 +238,15 @@ public class PubTests
         Assert.True(MinigameController.instance.readyPanel.activeSelf);
         Play.Do("wait 4.1");
 
+        // Paused with an item in the air, the item stays where it is.
+        var item = game.itemArray[0];
+        for (int i = 0; i < 100 && !item.gameObject.activeSelf; i++) Play.Do("wait 0.1");
+        Play.Do("wait 0.3", "key Escape");
+        var at = item.localPosition;
+        Play.Do("wait 1");
+        Assert.Equal(at, item.localPosition);
+        Play.Do("click Canvas/MinigameController Resume", "wait 4.1");
+
         TapItems(game, () => game.level == 2);
         Play.Do("wait 0.6");
         Assert.True(game.feverGroup.interactable);
