@@ -126,30 +126,30 @@ public class AreaManager : MonoBehaviour {
 			// The window reads areaList[_topIndex + 5], so the top rows must leave five plots
 			// above _topIndex.
 			if(_topIndex < 0) {_topIndex = 0;}
-			int _ramOffset = UnityEngine.Random.Range(0, 6);
+			int _randomOffset = UnityEngine.Random.Range(0, 6);
 			bool _myTalk = UnityEngine.Random.Range(0, 10) < 7;
 			// The reply bubble is tried only when all six plots of the window are filled.
 			if(!areaList[_topIndex + 5].IsEmpty()) {
 				// Starts at a random slot and wraps through all six, so every slot gets checked
 				// once.
 				for(int i=0; i<6; i++) {
-					if(!areaList[_topIndex + _ramOffset].IsEmpty()
-						&& areaList[_topIndex + _ramOffset].cheeze.isActiveAndEnabled && areaList[_topIndex + _ramOffset].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[_topIndex + _ramOffset].cheeze.haveQuest
-						&& !areaList[_topIndex + _ramOffset].talkGroup.gameObject.activeSelf) {
-						areaList[_topIndex + _ramOffset].ShowTalk(!_myTalk);
+					if(!areaList[_topIndex + _randomOffset].IsEmpty()
+						&& areaList[_topIndex + _randomOffset].cheeze.isActiveAndEnabled && areaList[_topIndex + _randomOffset].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[_topIndex + _randomOffset].cheeze.haveQuest
+						&& !areaList[_topIndex + _randomOffset].talkGroup.gameObject.activeSelf) {
+						areaList[_topIndex + _randomOffset].ShowTalk(!_myTalk);
 						break;
 					}
-					_ramOffset = (_ramOffset + 1) % 6;
+					_randomOffset = (_randomOffset + 1) % 6;
 				}
 			}
-			_ramOffset = UnityEngine.Random.Range(0, 6);
+			_randomOffset = UnityEngine.Random.Range(0, 6);
 			for(int i=0; i<6; i++) {
-				if(!areaList[_topIndex + _ramOffset].IsEmpty()
-					&& areaList[_topIndex + _ramOffset].cheeze.isActiveAndEnabled && areaList[_topIndex + _ramOffset].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[_topIndex + _ramOffset].cheeze.haveQuest) {
-					areaList[_topIndex + _ramOffset].ShowTalk(_myTalk);
+				if(!areaList[_topIndex + _randomOffset].IsEmpty()
+					&& areaList[_topIndex + _randomOffset].cheeze.isActiveAndEnabled && areaList[_topIndex + _randomOffset].cheeze.status == Cheeze.STATUS_TYPE.FIELD && !areaList[_topIndex + _randomOffset].cheeze.haveQuest) {
+					areaList[_topIndex + _randomOffset].ShowTalk(_myTalk);
 					break;
 				}
-				_ramOffset = (_ramOffset + 1) % 6;
+				_randomOffset = (_randomOffset + 1) % 6;
 			}
 		}
 	}

@@ -25,9 +25,9 @@ public class CostumeItem : MonoBehaviour
 		this.itemPart = part;
 		this.itemCode = code;
 
-        bool flag = ItemManager.instance.IsPremium(itemPart, itemCode);
-		coinIcon.SetActive(!flag);
-		gemIcon.SetActive(flag);
+        bool isPremium = ItemManager.instance.IsPremium(itemPart, itemCode);
+		coinIcon.SetActive(!isPremium);
+		gemIcon.SetActive(isPremium);
 		costText.text = ItemManager.instance.ItemPrice (itemPart, itemCode).ToString ();
 	}
 

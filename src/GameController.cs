@@ -125,14 +125,14 @@ public class GameController : MonoBehaviour {
 
             UM_NotificationCenter.Client.RemoveAllPendingNotifications();
 
-            long zeroTick = System.DateTime.UtcNow.Ticks;
+            long nowTicks = System.DateTime.UtcNow.Ticks;
             // If no stamp exists yet, the default is the current time, which makes the elapsed
             // time zero and skips no time.
-            long initTick = SecurePlayerPrefs.GetLong("initTicks", zeroTick);
+            long initTick = SecurePlayerPrefs.GetLong("initTicks", nowTicks);
 
             // Ticks are 100 ns each, so dividing by 1E+7 gives seconds. For example,
             // 36,000,000,000 ticks is 3600 seconds.
-            double delta = (zeroTick - initTick) / (1E+7);
+            double delta = (nowTicks - initTick) / (1E+7);
             // A negative delta means the device clock is now earlier than the last save.
             if (delta < 0) { //time
                 Application.Quit();
@@ -185,11 +185,11 @@ public class GameController : MonoBehaviour {
                     // toward defaultZoom, and ratio goes from 0 to 1 as the size grows. Slerp
                     // moves the camera from the focused pet back to the field position.
                     float zoomIn = defaultZoom / Const.zoomScale;
-                    float var = Camera.main.orthographicSize + Time.deltaTime * (defaultZoom - zoomIn) * Const.zoomSpeed;
-                    if (var < defaultZoom) {
-                        Camera.main.orthographicSize = var;
+                    float nextSize = Camera.main.orthographicSize + Time.deltaTime * (defaultZoom - zoomIn) * Const.zoomSpeed;
+                    if (nextSize < defaultZoom) {
+                        Camera.main.orthographicSize = nextSize;
 
-                        float ratio = (var - zoomIn) / (defaultZoom - zoomIn);
+                        float ratio = (nextSize - zoomIn) / (defaultZoom - zoomIn);
                         cameraTransform.position = Vector3.Slerp(zoomFocus, zoomOrigin, ratio);
                     } else {
                         // Snaps to the exact end values only once, when the camera is still off
@@ -254,11 +254,11 @@ public class GameController : MonoBehaviour {
                     float zoomIn = defaultZoom / Const.zoomScale;
                     // Zooms in toward zoomIn and moves the camera from the field position onto
                     // zoomFocus along the way. The ratio is capped at 1 so Slerp never overshoots.
-                    float var = Camera.main.orthographicSize - Time.deltaTime * (defaultZoom - zoomIn) * Const.zoomSpeed;
-                    if (var > zoomIn) {
-                        Camera.main.orthographicSize = var;
+                    float nextSize = Camera.main.orthographicSize - Time.deltaTime * (defaultZoom - zoomIn) * Const.zoomSpeed;
+                    if (nextSize > zoomIn) {
+                        Camera.main.orthographicSize = nextSize;
 
-                        float ratio = 1f - (var - zoomIn) / (defaultZoom - zoomIn);
+                        float ratio = 1f - (nextSize - zoomIn) / (defaultZoom - zoomIn);
                         ratio = ratio > 1f ? 1f : ratio;
                         cameraTransform.position = Vector3.Slerp(zoomOrigin, zoomFocus, ratio);
 
@@ -647,8 +647,8 @@ public class GameController : MonoBehaviour {
         float top = scrollLimit;
 
         vec.x = 0;
-        Vector3 velecity = vec * speed;
-        Vector3 steering = velecity - scrollVec;
+        Vector3 velocity = vec * speed;
+        Vector3 steering = velocity - scrollVec;
         steering = Vector2.ClampMagnitude(steering, speed);
         scrollVec += steering / mass;
 

@@ -145,18 +145,18 @@ public class ItemData
 			// This runs into the dict built by the constructor, so a part name repeated in the
 			// JSON throws on Add.
 			var serializedDict = (Dictionary<string, object>)MiniJSON.Json.Deserialize(serialized);
-			foreach (var serial in serializedDict.Keys)
+			foreach (var partName in serializedDict.Keys)
 			{
 				// Parsing ignores case; a name matching no enum member throws.
-				var itemPart = ParseEnum<Enums.ItemPart>(serial);
+				var itemPart = ParseEnum<Enums.ItemPart>(partName);
 				dict.Add(itemPart, new Dictionary<Enums.ItemCode, bool>());
 
-				var itemDecos = (Dictionary<string, object>)serializedDict[serial];
-				foreach (var itemDeco in itemDecos.Keys)
+				var partItems = (Dictionary<string, object>)serializedDict[partName];
+				foreach (var codeName in partItems.Keys)
 				{
-					var itemCode = ParseEnum<Enums.ItemCode>(itemDeco);
+					var itemCode = ParseEnum<Enums.ItemCode>(codeName);
 					// The value is read through ToString, so it must print as "True" or "False".
-					var isEquip = bool.Parse(itemDecos[itemDeco].ToString());
+					var isEquip = bool.Parse(partItems[codeName].ToString());
 					dict[itemPart][itemCode] = isEquip;
 				}
 			}

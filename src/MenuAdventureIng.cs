@@ -107,17 +107,17 @@ public class MenuAdventureIng : MonoBehaviour
         for (int i = 0; i < fxSeed.Count; i++)
             fxSeed[i].Reset();
 
-        bool status = false;
+        bool anyBuffActive = false;
         for (int i = 0; i < adventure.buff.Length; i++)
         {
             if(adventure.buff[i].effectTick > 0)
             {
-                status = true;
+                anyBuffActive = true;
                 break;
             }
         }
 
-        if (status)
+        if (anyBuffActive)
         {
             for (int i = 0; i < adventure.areaList.Count; i++)
             {
@@ -257,13 +257,13 @@ public class MenuAdventureIng : MonoBehaviour
                         buffText[i].transform.parent.gameObject.SetActive(false);
                         // Once the last active buff ends, every fever aura, including the
                         // helper's, plays its exit animation.
-                        bool reset = false;
+                        bool anyBuffShown = false;
                         for (int j = 0; j < buffText.Length; j++)
                         {
                             if (buffText[j].isActiveAndEnabled)
-                                reset = true;
+                                anyBuffShown = true;
                         }
-                        if (!reset)
+                        if (!anyBuffShown)
                         {
                             for (int j = 0; j < feverChzEffect.Length; j++)
                                 feverChzEffect[j].Play("AdvenChzFeverEffect_out", -1, 0f);
@@ -529,13 +529,13 @@ public class MenuAdventureIng : MonoBehaviour
 
             if (helpIcon.interactable)
             {
-                var value = helpIcon.image.rectTransform.anchoredPosition3D;
-                helpIcon.image.rectTransform.anchoredPosition -= new Vector2(value.z * 600 * Time.deltaTime, 0);
+                var hornPos = helpIcon.image.rectTransform.anchoredPosition3D;
+                helpIcon.image.rectTransform.anchoredPosition -= new Vector2(hornPos.z * 600 * Time.deltaTime, 0);
 
                 // The horn stops being tappable once it has crossed past 400 on the far side from
                 // where it started.
-                if (value.z > 0 && value.x < -400) helpIcon.interactable = false;
-                if (value.z < 0 && value.x > 400) helpIcon.interactable = false;
+                if (hornPos.z > 0 && hornPos.x < -400) helpIcon.interactable = false;
+                if (hornPos.z < 0 && hornPos.x > 400) helpIcon.interactable = false;
             }
 
             // 도우미 표현 처리
@@ -662,16 +662,16 @@ public class MenuAdventureIng : MonoBehaviour
             feverSlider.value = 0f;
             // This tries up to buff.Length random picks, each from 0 to 2, looking for an inactive
             // buff. If all are active, the last pick is re-activated.
-            int random = 0;
+            int buffIdx = 0;
             for (int i = 0; i < adventure.buff.Length; i++)
             {
-                random = Random.Range(0, 3);
-                if(adventure.buff[random].effectTick <= 0)
+                buffIdx = Random.Range(0, 3);
+                if(adventure.buff[buffIdx].effectTick <= 0)
                 {
                     break;
                 }
             }
-            adventure.buff[random].Active();
+            adventure.buff[buffIdx].Active();
         }
 
         // Visual Effect
@@ -708,18 +708,18 @@ public class MenuAdventureIng : MonoBehaviour
         helperSpine.AnimationState.SetAnimation(0, "walk_r", true);
 
 
-        bool status = false;
+        bool anyBuffActive = false;
         for (int i = 0; i < adventure.buff.Length; i++)
         {
             if (adventure.buff[i].effectTick > 0)
             {
-                status = true;
+                anyBuffActive = true;
                 break;
             }
         }
 
         // The helper's aura follows whether any buff is active at the moment it arrives.
-        if (status)
+        if (anyBuffActive)
         {
             feverChzEffect[3].Play("AdvenChzFeverEffect_ing", -1, 0f);
         }

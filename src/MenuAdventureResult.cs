@@ -113,13 +113,13 @@ public class MenuAdventureResult : MonoBehaviour
         int bgIdx = ((adventure.stage - 1) / 10) % 9;
         for (int i = 0; i < background.Length; i++)
         {
-            string stage = null;
+            string layer = null;
             switch(i)
             {
-                case 0: stage = "bottom"; break;
-                case 1: stage = "top"; break;
+                case 0: layer = "bottom"; break;
+                case 1: layer = "top"; break;
             }
-            background[i].texture = Resources.Load<Texture>(string.Format("adventure/adven_bg_{0}_{1:D2}", stage, bgIdx + 1));
+            background[i].texture = Resources.Load<Texture>(string.Format("adventure/adven_bg_{0}_{1:D2}", layer, bgIdx + 1));
             background[i].uvRect = AdventureManager.instance.menuAdventure.ingPanel.background[i].uvRect;
         }
 

@@ -55,10 +55,10 @@ public class MinigameController : MonoBehaviour
         MasterAudio.TriggerPlaylistClip("minigame_bgm");
         minigamePanel.SetActive(true);
         // Prefab name is built from idx with two digits, so 2 loads minigame/Minigame_02.
-        GameObject prefab = Instantiate(Resources.Load(string.Format("minigame/Minigame_{0:D2}", idx))) as GameObject;
-        prefab.transform.SetParent(minigamePanel.transform, false);
-        prefab.transform.localScale = Vector3.one;
-        minigame = prefab.GetComponent<MinigameCommon>();
+        GameObject minigameObject = Instantiate(Resources.Load(string.Format("minigame/Minigame_{0:D2}", idx))) as GameObject;
+        minigameObject.transform.SetParent(minigamePanel.transform, false);
+        minigameObject.transform.localScale = Vector3.one;
+        minigame = minigameObject.GetComponent<MinigameCommon>();
         ResetLevel();
 
         // Re-enables the double-reward option for each new round.

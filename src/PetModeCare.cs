@@ -17,11 +17,11 @@ public class PetModeCare : MonoBehaviour
     /// Counts wrong guesses since the tab opened; once it is nonzero, ValidateText stops
     /// overwriting the wrong-guess message.
     /// </summary>
-    private int count;
+    private int missCount;
     void OnEnable()
     {
         toggleAnimator.SetBool("isSelected", true);
-        count = 0;
+        missCount = 0;
     }
 
     void OnDisable()
@@ -83,7 +83,7 @@ public class PetModeCare : MonoBehaviour
         }
         else
         {
-            if (count == 0)
+            if (missCount == 0)
                 descText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("pet_care_needCondition"), UIController.instance.focusArea.cheeze.GetName());
         }
     }
@@ -126,9 +126,9 @@ public class PetModeCare : MonoBehaviour
         else
         {
             MasterAudio.PlaySoundAndForget("interaction_miss");
-            var tempText = I2.Loc.LocalizationManager.GetTranslation(string.Format("pet_care_{0}", condition));
-            descText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("pet_care_wrongcondition"), UIController.instance.focusArea.cheeze.GetName(), tempText);
-            count++;
+            var wrongConditionText = I2.Loc.LocalizationManager.GetTranslation(string.Format("pet_care_{0}", condition));
+            descText.text = string.Format(I2.Loc.LocalizationManager.GetTranslation("pet_care_wrongcondition"), UIController.instance.focusArea.cheeze.GetName(), wrongConditionText);
+            missCount++;
         }
     }
 }

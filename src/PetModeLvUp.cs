@@ -46,10 +46,10 @@ public class PetModeLvUp : MonoBehaviour
 
     public void LevelUpButton()
     {
-        Unit b = UIController.instance.focusArea.LevelUpCost();
+        Unit cost = UIController.instance.focusArea.LevelUpCost();
         // Returns with no change if the seeds can't be consumed, so a stale interactable state
         // can't level the pet for free.
-        if (!SeedManager.instance.ConsumeSeed(b))
+        if (!SeedManager.instance.ConsumeSeed(cost))
         {
             return;
         }

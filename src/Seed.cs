@@ -23,7 +23,7 @@ public class Seed : MonoBehaviour
     public float height;
     public float delay;
     float t;
-    float check;
+    float sinceThrow;
     Vector2 begin, end, dir;
 
     Transform localTrans;
@@ -63,8 +63,8 @@ public class Seed : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // check counts the time since the user's throw. IsClicker relies on it.
-        check += Time.deltaTime;
+        // sinceThrow counts the time since the user's throw. IsClicker relies on it.
+        sinceThrow += Time.deltaTime;
         if (state == STATE.THROW)
         {
             t += Time.deltaTime;
@@ -124,9 +124,9 @@ public class Seed : MonoBehaviour
         }
     }
 
-    public void SetParent(Transform pT, bool wP)
+    public void SetParent(Transform parent, bool worldPositionStays)
     {
-        localTrans.SetParent(pT, wP);
+        localTrans.SetParent(parent, worldPositionStays);
     }
 
     public void Throw()
@@ -138,7 +138,7 @@ public class Seed : MonoBehaviour
         image.SetNativeSize();
 
         t = 0.0f;
-        check = 0.0f;
+        sinceThrow = 0.0f;
 
         // The amount is fixed at throw time, so bonus changes during the flight do not alter the
         // reward.
@@ -203,7 +203,7 @@ public class Seed : MonoBehaviour
     {
         // A user seed counts for one second after its throw. SeedManager sums these into
         // totalPdAmount.
-        return isActiveAndEnabled && type == TYPE.USER && check < 1.0f;
+        return isActiveAndEnabled && type == TYPE.USER && sinceThrow < 1.0f;
     }
 
     public void Reset()

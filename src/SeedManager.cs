@@ -296,10 +296,10 @@ public class SeedManager : MonoBehaviour
         {
             // Drops the first four characters of the character's name, so the name needs at least
             // four characters. If no matching sprite exists, it falls back to seed_000.
-            string tmp = string.Format("seed_{0}", chz.name.Substring(4));
-            if (seedImage.ContainsKey(tmp))
+            string seedName = string.Format("seed_{0}", chz.name.Substring(4));
+            if (seedImage.ContainsKey(seedName))
             {
-                return seedImage[tmp];
+                return seedImage[seedName];
             }
         }
         return seedImage["seed_000"];

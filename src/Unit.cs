@@ -35,9 +35,9 @@ public struct Unit {
     public static Unit Pow(double arg, int n)
     {
         Unit t = Unit.one;
-        Unit seed = Unit.Parse (arg);
+        Unit factor = Unit.Parse (arg);
         for (int idx = 0; idx < n; idx++) {
-            t *= seed;
+            t *= factor;
         }
 
         return t.Validate ();
@@ -58,12 +58,12 @@ public struct Unit {
     /// </summary>
     public static Unit Parse(string arg)
     {
-        string[] tmp = arg.Split ('$');
+        string[] parts = arg.Split ('$');
 
         Unit t = new Unit ();
-        double.TryParse (tmp [0], out t.value);
-        if (tmp.Length > 1)
-            t.unit = int.Parse (tmp [1]);
+        double.TryParse (parts [0], out t.value);
+        if (parts.Length > 1)
+            t.unit = int.Parse (parts [1]);
         else
             t.unit = 0;
 
