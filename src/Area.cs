@@ -552,7 +552,7 @@ public class Area : MonoBehaviour
                     // This relies on ARTIFACT_0..6 sitting exactly 9 above the matching
                     // Enums.Artifact values. Reordering either enum changes which artifact is
                     // granted.
-                    Enums.Artifact artifact = (Enums.Artifact)((int)reward - 9);
+                    Enums.Artifact artifact = (Enums.Artifact)((int)reward - (int)Enums.AdventureReward.ARTIFACT_0);
                     ArtifactData.Artifact data = DataManager.instance.artifact.Get(artifact);
                     data.count += 1;
                     data.badge = true;

@@ -96,7 +96,7 @@ public class AreaManager : MonoBehaviour {
 
 		SetSlotKey();
 
-		if(openArea >= 9 && PlayerPrefs.GetInt(string.Format("tutorial_{0}_end" , 13)) == 1) {
+		if(openArea >= 9 && PlayerPrefs.GetInt(string.Format("tutorial_{0}_end" , (int)TutorialManager.TYPE.PUB_OPEN)) == 1) {
 			pubEntrance.Play("PubToFieldOpen");
 		}
 
@@ -111,7 +111,7 @@ public class AreaManager : MonoBehaviour {
 			}
 
 			if(areaList[i].cheeze.status == Cheeze.STATUS_TYPE.FIELD && areaList[i].cheeze.careTick <= 0f) {
-				areaList[i].cheeze.SetCondition((Cheeze.CONDITION_TYPE)UnityEngine.Random.Range(0, 4));
+				areaList[i].cheeze.SetCondition((Cheeze.CONDITION_TYPE)UnityEngine.Random.Range(0, (int)Cheeze.CONDITION_TYPE.COUNT));
 			}
 		}
 		

@@ -562,7 +562,7 @@ public class MenuAdventureResult : MonoBehaviour
             case Enums.AdventureReward.ARTIFACT_6:
                 // Artifact rewards map onto Enums.Artifact by subtracting 9 from the reward's
                 // value; the icon name uses two digits, such as "icon_artifact_03_s".
-                int artifactIdx = (int)adventure.rewardItem[i] - 9;
+                int artifactIdx = (int)adventure.rewardItem[i] - (int)Enums.AdventureReward.ARTIFACT_0;
                 itemIcon[i].sprite = icons[string.Format("icon_artifact_{0:D2}_s", artifactIdx)];
                 itemDesc[i].text = DataManager.instance.artifact.Get((Enums.Artifact)artifactIdx).GetTitle();
                 break;

@@ -28,8 +28,8 @@ public class MinigamePanel : MonoBehaviour
             mainText.text = LocalizationManager.GetTermTranslation("pub_minigame_mainline_empty");
         }
 
-        // Below five tickets, presumably the cap, the refill timer is shown.
-        if (DataManager.instance.currency.Ticket < 5)
+        // Below the ticket cap, the refill timer is shown.
+        if (DataManager.instance.currency.Ticket < Const.TicketMax)
         {
             subText.text = string.Format(LocalizationManager.GetTermTranslation("pub_minigame_sub_empty"), SeedManager.instance.GetTicketTimer());
         }

@@ -632,7 +632,7 @@ public class Minigame_01: MinigameCommon
 
                         // Slides x from the slot to 0 and lifts y by a sine bump of up to 207
                         // above -233.
-                        rectTrans.anchoredPosition = new Vector2(dX - dX*f, -233f + Mathf.Sin(3.1415927f * y) * 207f);
+                        rectTrans.anchoredPosition = new Vector2(dX - dX*f, -233f + Mathf.Sin(Mathf.PI * y) * 207f);
                     }
                     else
                     {
