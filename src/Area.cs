@@ -386,7 +386,7 @@ public class Area : MonoBehaviour
             {
                 nameTag.gameObject.SetActive(false);
                 if (areaIndex / 3 < AreaManager.instance.openHeight) house.sprite = defaults[string.Format("default_chouse_{0:D3}", -chzIndex)];
-                else house.sprite = defaults[string.Format("default_house_linelock_{0:D3}", -chzIndex)]; ;
+                else house.sprite = defaults[string.Format("default_house_linelock_{0:D3}", -chzIndex)];
                 floor.gameObject.SetActive(false);
                 deco.gameObject.SetActive(false);
             }

@@ -826,7 +826,7 @@ public class GameController : MonoBehaviour {
         string key = "ID";
         // A new GUID is made on every call but is kept only when no ID is stored yet, so the ID
         // stays the same across calls.
-        string id = string.Empty + System.Guid.NewGuid();
+        string id = System.Guid.NewGuid().ToString();
         if (PlayerPrefs.HasKey(key)) {
             id = PlayerPrefs.GetString(key);
         } else {

@@ -19,7 +19,7 @@ public class GameService {
                         // One achievement is unlocked per 3 open areas, which is one per full row.
                         // For example, 7 open areas unlock ids 0 and 1. Exceptions are swallowed
                         // so a service error never interrupts play.
-                        for (int i = 0; i < Mathf.FloorToInt(AreaManager.instance.openArea / 3); ++i) {
+                        for (int i = 0; i < AreaManager.instance.openArea / 3; ++i) {
                             client.Unlock(Const.AchievementId(i), (SA_Result result) => {
                             });
                         }

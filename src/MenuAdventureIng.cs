@@ -486,7 +486,7 @@ public class MenuAdventureIng : MonoBehaviour
 
             // elapse is the number of seconds the run has lasted, since GetCheezeHp is the time
             // remaining.
-            var elapse = Const.AdventureTime - (float)adventure.GetCheezeHp();
+            var elapse = Const.AdventureTime - adventure.GetCheezeHp();
             if (elapse - adventure.helperEvent > 0)
             {
                 // A helper is only picked in the first second past the event time. The event time

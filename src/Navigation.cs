@@ -165,7 +165,7 @@ public class Navigation : MonoBehaviour
         // Buttons stack upward 75 units apart: the first sits at 0, the third at 150.
         for (int i = 0; i < buttons.Count; i++)
         {
-            buttons[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0.0f, 75 * i);
+            buttons[i].anchoredPosition = new Vector2(0.0f, 75 * i);
         }
     }
 

@@ -62,7 +62,7 @@ public class PetModeCare : MonoBehaviour
                     }
                     else
                     {
-                        carePointer[i].SetActive(false); ;
+                        carePointer[i].SetActive(false);
                     }
                 }
             }

@@ -109,7 +109,7 @@ public class PopupGetCheeze : MonoBehaviour
 
     			// Before buying, a fixed placeholder skeleton is shown blacked out as a
     			// silhouette.
-    			cheezeView.skeletonDataAsset = Resources.Load<SkeletonDataAsset>("chz_000" + "/chz_000" + "_SkeletonData");
+    			cheezeView.skeletonDataAsset = Resources.Load<SkeletonDataAsset>("chz_000/chz_000_SkeletonData");
    				cheezeView.Initialize(true);
                 cheezeView.skeleton.SetColor(Color.black);
 

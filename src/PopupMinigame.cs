@@ -24,7 +24,7 @@ public class PopupMinigame : MonoBehaviour
         // Index is zero-padded to two digits, e.g. 3 gives pub_minigame_03_title.
         titleText.text = LocalizationManager.GetTermTranslation(string.Format("pub_minigame_{0:D2}_title", index));
         descText.text = LocalizationManager.GetTermTranslation(string.Format("pub_minigame_{0:D2}_desc", index));
-        descText2.text = LocalizationManager.GetTermTranslation(string.Format("pub_minigame_desc"));
+        descText2.text = LocalizationManager.GetTermTranslation("pub_minigame_desc");
         previewAnimator.Play(string.Format("minigame_{0:D2}_guide", index));
     }
 

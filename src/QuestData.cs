@@ -135,8 +135,7 @@ public class QuestData
 			// unlike Finish.
 			DataManager.instance.quest.deliver.timer = Const.QuestInterval;
 
-			var goal = DataManager.instance.achievement.Get(Enums.Achievement.QUEST_COUNT);
-			goal.Doing(Unit.one);
+			DataManager.instance.achievement.Get(Enums.Achievement.QUEST_COUNT).Doing(Unit.one);
 		}
 
 

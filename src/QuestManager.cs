@@ -15,7 +15,7 @@ public class QuestManager : MonoBehaviour {
                 // the scene.
                 if (!_instance)
                 {
-                    _instance = FindObjectOfType<QuestManager>() as QuestManager;
+                    _instance = FindObjectOfType<QuestManager>();
                     _instance.Init();
                 }
                 return _instance;

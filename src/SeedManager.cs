@@ -14,7 +14,7 @@ public class SeedManager : MonoBehaviour
         {
             if (!_instance)
             {
-                _instance = FindObjectOfType<SeedManager>() as SeedManager;
+                _instance = FindObjectOfType<SeedManager>();
                 _instance.Init();
             }
             return _instance;
@@ -47,8 +47,7 @@ public class SeedManager : MonoBehaviour
             seedImage = new Dictionary<string, Sprite>();
             for (int i = 1; i <= 2; i++)
             {
-                Sprite[] s = Resources.LoadAll<Sprite>($"layout/obj_clicker");
-                foreach (var sprite in s)
+                foreach (var sprite in Resources.LoadAll<Sprite>("layout/obj_clicker"))
                 {
                     // Keeps only sprites whose name contains "seed_". ContainsKey prevents
                     // duplicate keys.

@@ -118,7 +118,7 @@ public struct Unit {
         // 단위도 없고 소숫점도 없이 표시
         else
         {
-            this.unitString = (value).ToString("n0");
+            this.unitString = value.ToString("n0");
         }
 		isStringReady = true;
 
