@@ -3,7 +3,7 @@ using System.Linq;
 using SA.CrossPlatform.Notifications;
 using Xunit;
 
-// Jobs 29-32: save and resume, reminders, tutorials, sharing.
+// Save and resume, reminders, tutorials, sharing.
 public class AcrossTests
 {
     const string Pop = "Canvas/PopupManager/popupGetCheeze";
